@@ -97,7 +97,7 @@ public class NavAgentTarget : MonoBehaviour {
 
         // Runs every frame once an NPC has been hit.
         if (fadeToBlack)
-            blackScreen.color = Color.Lerp (Color.clear, blackScreen.color, 0.5f * Time.deltaTime);
+            blackScreen.color = Color.Lerp (blackScreen.color, Color.black, 0.5f * Time.deltaTime);
 
     }
 
