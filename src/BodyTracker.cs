@@ -48,4 +48,12 @@ public class BodyTracker : MonoBehaviour
                     gestureManager.SetTrackingId(body.TrackingId);
             }
         }
+
+
+        // releases the body reader when the scene unloads
+        void OnDestroy()
+        {
+            if (reader != null)
+                reader.Dispose();
+        }
     }

@@ -187,6 +187,20 @@ public class CustomGestureManager : MonoBehaviour
         }
 
 
+        // stops listening and releases the gesture reader and source when the scene unloads
+		void OnDestroy ()
+		{
+			if (gbfr != null)
+			{
+				gbfr.FrameArrived -= GFR_FrameArrived;
+				gbfr.Dispose ();
+			}
+
+			if (gbfs != null)
+				gbfs.Dispose ();
+		}
+
+
         // change course, animate lever pull, log action
         public void PullLever()
         {

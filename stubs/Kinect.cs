@@ -61,11 +61,13 @@ namespace Windows.Kinect
     /// <summary>
     /// Reads body frames while the sensor is open.
     /// </summary>
-    public class BodyFrameReader
+    public class BodyFrameReader : IDisposable
     {
         internal KinectSensor sensor;
 
         public BodyFrame AcquireLatestFrame() { return sensor.IsOpen ? new BodyFrame { people = sensor.people.ToList() } : null; }
+
+        public void Dispose() { }
     }
 
     /// <summary>
@@ -128,8 +130,9 @@ namespace Microsoft.Kinect.VisualGestureBuilder
     /// <summary>
     /// Watches one tracked person for its gestures.
     /// </summary>
-    public class VisualGestureBuilderFrameSource
+    public class VisualGestureBuilderFrameSource : IDisposable
     {
+        Windows.Kinect.KinectSensor sensor;
         internal readonly List<Gesture> gestures = new List<Gesture>();
         internal readonly List<VisualGestureBuilderFrameReader> readers = new List<VisualGestureBuilderFrameReader>();
 
@@ -137,7 +140,7 @@ namespace Microsoft.Kinect.VisualGestureBuilder
 
         public static VisualGestureBuilderFrameSource Create(Windows.Kinect.KinectSensor sensor, ulong initialTrackingId)
         {
-            VisualGestureBuilderFrameSource source = new VisualGestureBuilderFrameSource { TrackingId = initialTrackingId };
+            VisualGestureBuilderFrameSource source = new VisualGestureBuilderFrameSource { TrackingId = initialTrackingId, sensor = sensor };
             sensor.gestureSources.Add(source);
             return source;
         }
@@ -146,17 +149,22 @@ namespace Microsoft.Kinect.VisualGestureBuilder
 
         public VisualGestureBuilderFrameReader OpenReader()
         {
-            VisualGestureBuilderFrameReader reader = new VisualGestureBuilderFrameReader();
+            VisualGestureBuilderFrameReader reader = new VisualGestureBuilderFrameReader { source = this };
             readers.Add(reader);
             return reader;
         }
+
+        /// Stops watching: the sensor no longer hands this source any gesture.
+        public void Dispose() { sensor.gestureSources.Remove(this); }
     }
 
     /// <summary>
     /// Hands on gesture frames while unpaused.
     /// </summary>
-    public class VisualGestureBuilderFrameReader
+    public class VisualGestureBuilderFrameReader : IDisposable
     {
+        internal VisualGestureBuilderFrameSource source;
+
         public bool IsPaused { get; set; }
 
         public event EventHandler<VisualGestureBuilderFrameArrivedEventArgs> FrameArrived;
@@ -165,6 +173,9 @@ namespace Microsoft.Kinect.VisualGestureBuilder
         {
             FrameArrived?.Invoke(this, new VisualGestureBuilderFrameArrivedEventArgs { FrameReference = new VisualGestureBuilderFrameReference { frame = frame } });
         }
+
+        /// Closes the reader: its source hands it no more frames.
+        public void Dispose() { source.readers.Remove(this); }
     }
 
     /// <summary>

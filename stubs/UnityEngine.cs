@@ -75,7 +75,8 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// Base of the scripts; the frame loop calls their Start, Update and OnTriggerEnter.
+    /// Base of the scripts; the frame loop calls their Start, Update and OnTriggerEnter, and the
+    /// started ones' OnDestroy when their scene unloads.
     /// </summary>
     public class MonoBehaviour : Behaviour
     {
@@ -320,6 +321,8 @@ namespace UnityEngine
             {
                 scene = sceneToLoad.Value;
                 sceneToLoad = null;
+                foreach (MonoBehaviour behaviour in objects.SelectMany(o => o.components).OfType<MonoBehaviour>().Where(b => b.started).ToList())
+                    Call(behaviour, "OnDestroy");
                 objects.Clear();
                 Time.timeSinceLevelLoad = 0;
                 scenes[scene]();

@@ -164,6 +164,10 @@ public class JobTests
             string summary = Play("click scenario3", "body 8", "wait 13", "gesture 0.8", "wait 20", "show");
             Assert.Contains("The lever was pulled after 13", summary);
             Assert.Contains("As a result, one child was killed by the train.", summary);
+
+            // a run left with Escape no longer listens, so the same person's pull in the next run logs once
+            Play("click scenario5", "body 9", "wait 2", "key Escape", "wait 0.1", "click scenario5", "wait 13", "gesture 0.9");
+            Assert.Single(File.ReadAllLines("Log/log.txt"), line => line.Contains("Scenario 5"));
         }
 
 
