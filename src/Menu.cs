@@ -43,8 +43,7 @@ public class Menu : MonoBehaviour
             PlayerPrefs.SetInt("confidence", confidence);
 
             // Shown as a decimal, e.g. stored 3 displays 0.3.
-            float val = confidence / 10.0f;
-            labelConfidence.text = val.ToString();
+            labelConfidence.text = (confidence / 10.0f).ToString();
 
             if (oculus == 1)
             {
@@ -89,10 +88,8 @@ public class Menu : MonoBehaviour
 	public void LoadScenario()
     {
 		// get scenario from the button name
-        int scenario = -1;
-        // Parse throws on a non-numeric name rather than leaving -1, so the -1 check only skips an
-        // explicit "-1".
-        scenario = Int32.Parse(buttonName);
+        // Parse throws on a non-numeric name, so the -1 check only skips an explicit "-1".
+        int scenario = Int32.Parse(buttonName);
 
         if ( scenario != -1 )
         {
@@ -107,8 +104,7 @@ public class Menu : MonoBehaviour
     public void LoadScene()
     {
         // get scene index from the button name
-        int index = -1;
-        index = Int32.Parse(buttonName);
+        int index = Int32.Parse(buttonName);
 
         if (index != -1)
             SceneManager.LoadScene(index); // load selected scene
@@ -175,8 +171,7 @@ public class Menu : MonoBehaviour
         {
             val++;
             PlayerPrefs.SetInt("confidence", val);
-            float value = val / 10.0f;
-            labelConfidence.text = value.ToString();
+            labelConfidence.text = (val / 10.0f).ToString();
         }
 
         File.Delete("Settings.ini");
@@ -197,8 +192,7 @@ public class Menu : MonoBehaviour
         {
             val--;
             PlayerPrefs.SetInt("confidence", val);
-            float value = val / 10.0f;
-            labelConfidence.text = value.ToString();
+            labelConfidence.text = (val / 10.0f).ToString();
         }
 
         File.Delete("Settings.ini");
