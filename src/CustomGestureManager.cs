@@ -88,9 +88,7 @@ public class CustomGestureManager : MonoBehaviour
 				gbd = VisualGestureBuilderDatabase.Create (Application.dataPath + "/leverD.gbd");
 				gbfs = VisualGestureBuilderFrameSource.Create (kinect, 0);
 
-				var allGestures = gbd.AvailableGestures;
-
-				foreach (Gesture g in allGestures) {
+				foreach (Gesture g in gbd.AvailableGestures) {
 					gbfs.AddGesture (g);
 
 					if (g.Name == "leverD")
@@ -149,8 +147,7 @@ public class CustomGestureManager : MonoBehaviour
 		{
             if (kinectOn == 1)
             {
-                VisualGestureBuilderFrameReference fr = e.FrameReference;
-                using (VisualGestureBuilderFrame frame = fr.AcquireFrame ()) {
+                using (VisualGestureBuilderFrame frame = e.FrameReference.AcquireFrame ()) {
                     if (frame != null && frame.DiscreteGestureResults != null) {
 
                         DiscreteGestureResult result = null;
